@@ -1,0 +1,3 @@
+public class Moo_PauseMenu {
+    public static bool inPauseMenu;
+}

@@ -1,0 +1,3 @@
+public class NetplayManager {
+    public static bool onlineMode;
+}

@@ -1,0 +1,3 @@
+public class StaticBits {
+    public static string moreGamesURL;
+}
