@@ -188,12 +188,12 @@ public class LoopScript : MonoBehaviour {
             SoundHandler.playClip( SoundHandler.self.clip_Cone , true, 1);
 
             deactivateMe();
-            // Hitting a later hoop skips the sequence forward to the hoop after it; afterwards
-            // isCurrent compares with id + 1, so numCollected does not count this hoop.
-            currentId = id + 1;
+            // Counted before currentId moves; hitting a later hoop skips the sequence forward to
+            // the hoop after it.
             if( isCurrent ) {
                 numCollected++;
             }
+            currentId = id + 1;
         }
     }    
 }
