@@ -7,7 +7,7 @@ public class LevelScript : MonoBehaviour
 {
     
 	/// <summary>
-	/// Never set in the shown code, so completion depends on whatever sets it elsewhere.
+	/// Set each fixedTick: whether the player's vehicle stands inside the LevelGoal's collider.
 	/// </summary>
 	private static bool		inExitArea;
 	public static bool		canLand = false;
@@ -40,6 +40,9 @@ public class LevelScript : MonoBehaviour
     	if ( ! validState() )
             return;
 	
+        canLand = canLand || LoopScript.did_get_all_loops;
+        inExitArea = LevelGoal.Instance && LevelGoal.Instance.collider.bounds.Contains( Motorcycle_Controller.self.transform.position );
+
         // is the player ready to get the 'Land Now' message??
         if (canLand) {
             float vel = Motorcycle_Controller.self.body.velocity.magnitude;
