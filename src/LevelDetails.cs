@@ -197,7 +197,7 @@ public class LevelDetails : MonoBehaviour
                 
                 // Group 0 is the Photon interest group; the object is created for all clients in
                 // the room.
-                GameObject go = PhotonNetwork.Instantiate(path, playerStartPoint.transform.position, playerStartPoint.transform.rotation, 0) as GameObject;
+                GameObject go = PhotonNetwork.Instantiate(path, playerStartPoint.transform.position, playerStartPoint.transform.rotation, 0);
                 go.name = go.name + "player " + PhotonNetwork.player.ID.ToString ();
 
                 go.SetActive(true);
