@@ -108,7 +108,7 @@ public class MeshRadar : MonoBehaviour {
                     
                     // Dots shrink toward the rim: at the centre the factor is 1.0, at the rim 0.4.
                     float zfactor = 0.4f + (1f - projPos.magnitude) * 0.6f;
-                    texes[idx].transform.localScale = new Vector3( 1, 1, 1 ) * dotScale * zfactor;
+                    texes[idx].transform.localScale = Vector3.one * dotScale * zfactor;
                     
                     if( doSin ) {
                         projPos *= Mathf.Sin( projPos.magnitude * Mathf.PI / 2 );            
@@ -151,8 +151,8 @@ public class MeshRadar : MonoBehaviour {
             enabledList.Add( true );
             tex.name = inObj.name;
             tex.transform.localPosition = new Vector3( 0, 0 , -0.04f);
-            tex.transform.localScale = new Vector3( 1, 1, 1 ) * dotScale;
-            tex.transform.localEulerAngles = new Vector3( 0, 0, 0);
+            tex.transform.localScale = Vector3.one * dotScale;
+            tex.transform.localEulerAngles = Vector3.zero;
             
             UISprite sprite = tex.GetComponent<UISprite>();
             
