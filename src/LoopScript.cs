@@ -84,8 +84,8 @@ public class LoopScript : MonoBehaviour {
 		}
 	}
     
-    public void init( int inVal ) {
-        id = inVal;
+    public void init( int inId ) {
+        id = inId;
         gameObject.name = "PlaneHoop:" + id;
         // one of the serious pain in the neck level designer jobs, is to fill in all the ids for
         // each numbered plane hoop from 0, to some arbitrary high number, with no gaps.

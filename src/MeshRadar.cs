@@ -57,12 +57,12 @@ public class MeshRadar : MonoBehaviour {
         shortestDistance = 1000000;
         foreach(LoopScript thisScript in LoopScript.activeLoops) {
             if(thisScript.collectable) {
-                cVal(thisScript.gameObject);
+                measureDistance(thisScript.gameObject);
             }
         }
     }
 
-    private void cVal(GameObject go){
+    private void measureDistance(GameObject go){
         if(go != null) {
             float distToTarget =(go.gameObject.transform.position - Motorcycle_Controller.self.transform.position ).magnitude;
             if(distToTarget < shortestDistance) {
