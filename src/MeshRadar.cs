@@ -64,7 +64,7 @@ public class MeshRadar : MonoBehaviour {
 
     private void measureDistance(GameObject go){
         if(go != null) {
-            float distToTarget =(go.gameObject.transform.position - Motorcycle_Controller.self.transform.position ).magnitude;
+            float distToTarget =(go.transform.position - Motorcycle_Controller.self.transform.position ).magnitude;
             if(distToTarget < shortestDistance) {
                 shortestDistance = distToTarget;
             }

@@ -94,9 +94,7 @@ public class MooCamPosHorz : MonoBehaviour {
         // frameCount starts at 0 and only grows, so this runs every physics step while playing,
         // until the int overflows.
         if( frameCount > -1 && Application.isPlaying ) {
-            float screenWidth = Screen.width;
-            float screenHeight = Screen.height;
-            updatePos( screenWidth, screenHeight ); 
+            updatePos( Screen.width, Screen.height ); 
         }
         frameCount++;
     }
