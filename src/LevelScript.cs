@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Level level script controller - which handles the landing state state for the player
+/// Level script controller - which handles the landing state for the player
 /// </summary>
 public class LevelScript : MonoBehaviour
 {

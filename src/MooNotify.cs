@@ -15,7 +15,7 @@ public class MooNotify : MonoBehaviour {
 	}
 
     public virtual void FixedUpdate () {
-        // -1 means idle; a countdown of N fires on the Nth FixedUpdate after doPopup.
+        // -1 means idle; a countdown of N fires on the (N+1)th FixedUpdate after doPopup.
         if(delayCounter > -1) {
             delayCounter--;
             if(delayCounter == -1) {
