@@ -25,9 +25,9 @@ public class Moo_CamCaller : MonoBehaviour
         // reset all view-port positions if we're in test mode!
         if( !Application.isPlaying ) {
             // Only in the editor, so HUD placements are captured from the current view size.
-            MooCamPosHorz[] moorend = MonoBehaviour.FindObjectsOfType(typeof(MooCamPosHorz)) as MooCamPosHorz[];
-            foreach(MooCamPosHorz render in moorend) {
-                render.setScreenPoint( Screen.width, Screen.height );
+            MooCamPosHorz[] placements = MonoBehaviour.FindObjectsOfType(typeof(MooCamPosHorz)) as MooCamPosHorz[];
+            foreach(MooCamPosHorz placement in placements) {
+                placement.setScreenPoint( Screen.width, Screen.height );
             }
         }
     }	
